@@ -6,7 +6,7 @@ namespace QueensOnBoard
     {
         private static int _queensCount;
         private static int _queensToPlace;
-        private static int _raws;
+        private static int _rows;
         private static int _cols;
 
 
@@ -17,14 +17,14 @@ namespace QueensOnBoard
                 "        Введите Длину и Ширину доски\n" +
                 "(числа до 26 через пробел/запятую/тире/точку/двоеточие):");
 
-            var board = new char[_raws, _cols];
+            var board = new char[_rows, _cols];
             FillCharArray(board);
 
-            Console.WriteLine($"\nВаша доска {_raws} на {_cols}:");
+            Console.WriteLine($"\nВаша доска {_rows} на {_cols}:");
             DrawBoard(board);
             ParseNumAndChars("Поставьте первого ферзя\n" +
                              "(введите букву и номер клетки в любой последовательности):");
-            QueenLines(board, _raws, _cols);
+            QueenLines(board, _rows, _cols);
             DrawBoard(board);
 
 
@@ -80,11 +80,11 @@ namespace QueensOnBoard
 
             if (temp1 > 26)
             {
-                _raws = 26;
+                _rows = 26;
             }
             else
             {
-                _raws = temp1;
+                _rows = temp1;
             }
 
             if (temp2 > 26)
@@ -120,11 +120,11 @@ namespace QueensOnBoard
                 {
                 }
             } while (inputs.Length < 2 || !int.TryParse(inputs[1], out number) || number <= 0
-                     || number > _raws || !char.TryParse(inputs[0], out letter)
+                     || number > _rows || !char.TryParse(inputs[0], out letter)
                      || Convert.ToChar(inputs[0].ToUpper()) - 65 >= _cols
                      || !char.IsLetter(Convert.ToChar(inputs[0])));
 
-            _raws -= number;
+            _rows -= number;
             _cols = Convert.ToChar(inputs[0].ToUpper()) - 65;
         }
 
@@ -193,106 +193,106 @@ namespace QueensOnBoard
             Console.WriteLine("\n");
         }
 
-        private static void QueenLines(char[,] array, int raw, int col, char queenSign = 'Q',
+        private static void QueenLines(char[,] array, int row, int col, char queenSign = 'Q',
             char filler = '*')
         {
-            array[raw, col] = queenSign;
+            array[row, col] = queenSign;
 
-            for (int i = raw + 1; i < array.GetLength(0); i++)
+            for (int i = row + 1; i < array.GetLength(0); i++)
             {
                 array[i, col] = filler;
             }
 
-            for (int i = raw - 1; i >= 0; i--)
+            for (int i = row - 1; i >= 0; i--)
             {
                 array[i, col] = filler;
             }
 
             for (int j = col - 1; j >= 0; j--)
             {
-                array[raw, j] = filler;
+                array[row, j] = filler;
             }
 
             for (int j = col + 1; j < array.GetLength(1); j++)
             {
-                array[raw, j] = filler;
+                array[row, j] = filler;
             }
 
-            for (int j = col + 1, i = raw + 1; j < array.GetLength(1) && i < array.GetLength(0); j++, i++)
+            for (int j = col + 1, i = row + 1; j < array.GetLength(1) && i < array.GetLength(0); j++, i++)
             {
                 array[i, j] = filler;
             }
 
-            for (int j = col - 1, i = raw + 1; j >= 0 && i < array.GetLength(0); j--, i++)
+            for (int j = col - 1, i = row + 1; j >= 0 && i < array.GetLength(0); j--, i++)
             {
                 array[i, j] = filler;
             }
 
-            for (int j = col + 1, i = raw - 1; j < array.GetLength(1) && i >= 0; j++, i--)
+            for (int j = col + 1, i = row - 1; j < array.GetLength(1) && i >= 0; j++, i--)
             {
                 array[i, j] = filler;
             }
 
-            for (int j = col - 1, i = raw - 1; j >= 0 && i >= 0; j--, i--)
+            for (int j = col - 1, i = row - 1; j >= 0 && i >= 0; j--, i--)
             {
                 array[i, j] = filler;
             }
         }
 
-        private static void RecursionHorizontal(char[,] array, int raw, int col)
+        private static void RecursionHorizontal(char[,] array, int row, int col)
         {
             var tempArray = new char[array.GetLength(0), array.GetLength(1)];
 
-            if (_queensCount == _queensToPlace || col > array.GetLength(1) - 1 || raw > array.GetLength(0) - 1)
+            if (_queensCount == _queensToPlace || col > array.GetLength(1) - 1 || row > array.GetLength(0) - 1)
             {
                 return;
             }
 
-            if (array[raw, col] == '*')
+            if (array[row, col] == '*')
             {
-                RecursionHorizontal(array, raw, col + 1);
+                RecursionHorizontal(array, row, col + 1);
             }
-            else if (array[raw, col] == 'Q')
+            else if (array[row, col] == 'Q')
             {
-                RecursionHorizontal(array, raw + 1, 0);
+                RecursionHorizontal(array, row + 1, 0);
             }
             else
             {
                 Array.Copy(array, tempArray, array.Length);
-                QueenLines(array, raw, col);
+                QueenLines(array, row, col);
                 _queensCount++;
-                RecursionHorizontal(array, raw + 1, 0);
+                RecursionHorizontal(array, row + 1, 0);
 
                 if (_queensCount != _queensToPlace)
                 {
                     _queensCount--;
                     Array.Copy(tempArray, array, tempArray.Length);
-                    RecursionHorizontal(array, raw, col + 1);
+                    RecursionHorizontal(array, row, col + 1);
                 }
             }
         }
 
-        private static void RecursionVertical(char[,] array, int raw, int col)
+        private static void RecursionVertical(char[,] array, int row, int col)
         {
             var tempArray = new char[array.GetLength(0), array.GetLength(1)];
 
-            if (_queensCount == _queensToPlace || col > array.GetLength(1) - 1 || raw > array.GetLength(0) - 1)
+            if (_queensCount == _queensToPlace || col > array.GetLength(1) - 1 || row > array.GetLength(0) - 1)
             {
                 return;
             }
 
-            if (array[raw, col] == '*')
+            if (array[row, col] == '*')
             {
-                RecursionVertical(array, raw + 1, col);
+                RecursionVertical(array, row + 1, col);
             }
-            else if (array[raw, col] == 'Q')
+            else if (array[row, col] == 'Q')
             {
                 RecursionVertical(array, 0, col + 1);
             }
             else
             {
                 Array.Copy(array, tempArray, array.Length);
-                QueenLines(array, raw, col);
+                QueenLines(array, row, col);
                 _queensCount++;
                 RecursionVertical(array, 0, col + 1);
 
@@ -300,7 +300,7 @@ namespace QueensOnBoard
                 {
                     _queensCount--;
                     Array.Copy(tempArray, array, tempArray.Length);
-                    RecursionVertical(array, raw + 1, col);
+                    RecursionVertical(array, row + 1, col);
                 }
             }
         }
