@@ -67,8 +67,8 @@ namespace QueensOnBoard
 
         private static void ParseNumbForBoardSize(string message)
         {
-            int temp1;
-            int temp2;
+            int rows;
+            int cols;
             string[] inputs;
 
             do
@@ -76,24 +76,24 @@ namespace QueensOnBoard
                 Console.WriteLine(message);
                 inputs = Console.ReadLine()
                     .Split(new[] {' ', ',', '-', ':', '/', '.'}, StringSplitOptions.RemoveEmptyEntries);
-            } while (inputs.Length < 2 || !int.TryParse(inputs[0], out temp1) || !int.TryParse(inputs[1], out temp2));
+            } while (inputs.Length < 2 || !int.TryParse(inputs[0], out rows) || !int.TryParse(inputs[1], out cols));
 
-            if (temp1 > 26)
+            if (rows > 26)
             {
                 _rows = 26;
             }
             else
             {
-                _rows = temp1;
+                _rows = rows;
             }
 
-            if (temp2 > 26)
+            if (cols > 26)
             {
                 _cols = 26;
             }
             else
             {
-                _cols = temp2;
+                _cols = cols;
             }
         }
 
