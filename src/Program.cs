@@ -101,7 +101,6 @@ namespace QueensOnBoard
         {
             string[] inputs;
             int number;
-            char letter;
 
             do
             {
@@ -120,7 +119,7 @@ namespace QueensOnBoard
                 {
                 }
             } while (inputs.Length < 2 || !int.TryParse(inputs[1], out number) || number <= 0
-                     || number > _rows || !char.TryParse(inputs[0], out letter)
+                     || number > _rows || !char.TryParse(inputs[0], out _)
                      || Convert.ToChar(inputs[0].ToUpper()) - 65 >= _cols
                      || !char.IsLetter(Convert.ToChar(inputs[0])));
 
